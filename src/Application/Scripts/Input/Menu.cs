@@ -1,0 +1,7 @@
+namespace LannoLor.Application.Input
+{
+    static class Menu
+    {
+        internal const string Path = LannoLor.Menu.Path + "/Input";
+    }
+}

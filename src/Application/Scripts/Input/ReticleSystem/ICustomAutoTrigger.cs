@@ -1,0 +1,7 @@
+namespace LannoLor.Application.Input.ReticleSystem
+{
+    public interface ICustomAutoTrigger
+    {
+        float ResetDelay { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LannoLor.Application.UI.Pausing
+{
+    public enum PauseMode
+    {
+        Button,
+        ButtonHover,
+        Menu
+    }
+}

@@ -1,0 +1,6 @@
+namespace LannoLor.Application.Pools
+{
+	internal sealed class PoolManager
+	{
+	}
+}

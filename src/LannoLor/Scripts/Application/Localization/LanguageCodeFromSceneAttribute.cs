@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace LannoLor.Application.Localization
+{
+    public class LanguageCodeFromSceneAttribute : PropertyAttribute
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace LannoLor.Application.Input.Data
+{
+    using System;
+    using JetBrains.Annotations;
+    using UnityEngine;
+
+    [Serializable]
+    public class TriggerInputData : InputData
+    {
+        [SerializeField]
+        [UsedImplicitly]
+        private string unityInputPressIdentifier = string.Empty;
+
+        public string UnityInputPressIdentifier
+        {
+            get
+            {
+                return this.unityInputPressIdentifier;
+            }
+        }
+    }
+}
