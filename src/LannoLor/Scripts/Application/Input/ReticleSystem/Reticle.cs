@@ -239,7 +239,7 @@ namespace LannoLor.Application.Input.ReticleSystem
 
                 while (imageComponent.fillAmount < 1f)
                 {
-                    imageComponent.fillAmount += delayDelta * Time.deltaTime;
+                    imageComponent.fillAmount += delayDelta * UnityEngine.Time.deltaTime;
                     
                     imageComponent.color = new Color(imageComponent.color.r, imageComponent.color.g, imageComponent.color.b, imageComponent.fillAmount + 0.2f);
 
@@ -264,7 +264,7 @@ namespace LannoLor.Application.Input.ReticleSystem
         {
             while (imageComponent.fillAmount > 0f)
             {
-                imageComponent.fillAmount -= decayDelta * Time.deltaTime;
+                imageComponent.fillAmount -= decayDelta * UnityEngine.Time.deltaTime;
 
                 imageComponent.color = new Color(1, 1, 1, imageComponent.fillAmount + 0.2f);
 

@@ -44,7 +44,7 @@ namespace LannoLor.Application.Game
 
         private static float DefaultDeltaTime()
         {
-            return Time.deltaTime;
+            return UnityEngine.Time.deltaTime;
         }
 
         private float TimelineDeltaTime()

@@ -142,7 +142,7 @@ namespace LannoLor.Application.UI
                         Quaternion.Lerp(
                             transform.rotation,
                             targetRotate,
-                            Mathf.SmoothStep(SmoothInSpeed, SmoothOutSpeed, lerp) * Time.deltaTime);
+                            Mathf.SmoothStep(SmoothInSpeed, SmoothOutSpeed, lerp) * UnityEngine.Time.deltaTime);
 
                     if (!MatchCameraZAxisOrientation)
                         transform.rotation = Quaternion.Euler(
@@ -154,7 +154,7 @@ namespace LannoLor.Application.UI
                 {
                     transform.localRotation = Quaternion.Lerp(transform.localRotation,
                         Quaternion.Euler(0, 0, CurrentCamera.transform.localEulerAngles.z),
-                        smoothInSpeed * Time.deltaTime);
+                        smoothInSpeed * UnityEngine.Time.deltaTime);
                 }
             }
         }

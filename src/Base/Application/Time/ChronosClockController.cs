@@ -1,0 +1,18 @@
+using Chronos;
+
+namespace LannoLor.Application.Time
+{
+	/// <summary>
+	/// Pauses the Chronos time while the game is paused.
+	/// </summary>
+	public sealed class ChronosClockController : ClockController
+	{
+		private bool gamePaused;
+
+		public override bool GamePaused
+		{
+			get { return gamePaused; }
+			set { GetComponent<Timekeeper>().timeScale = (gamePaused = value) ? 0f : 1f; }
+		}
+	}
+}

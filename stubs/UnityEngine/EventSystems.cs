@@ -1,0 +1,150 @@
+// Stand-in for the Unity engine's event system (UnityEngine.EventSystems): the current event system runs its input module
+// each frame while the application has focus, and finds the colliders under a pointer as the camera sees them.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+
+        protected virtual void OnEnable() { }
+
+        protected virtual void Start() { }
+
+        protected virtual void OnDisable() { }
+
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+
+        public bool used { get; private set; }
+
+        public virtual void Use() => used = true;
+
+        public virtual void Reset() => used = false;
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public bool dragging { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public GameObject pointerEnter { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public float distance;
+        public Vector3 worldPosition;
+    }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static EventFunction<IPointerClickHandler> pointerClickHandler => (handler, data) => handler.OnPointerClick((PointerEventData)data);
+
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler => (handler, data) => handler.OnPointerEnter((PointerEventData)data);
+
+        public static EventFunction<IPointerExitHandler> pointerExitHandler => (handler, data) => handler.OnPointerExit((PointerEventData)data);
+
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            var handlers = Handlers<T>(target);
+            foreach (var handler in handlers) functor(handler, eventData);
+            return handlers.Length > 0;
+        }
+
+        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Length > 0;
+
+        private static T[] Handlers<T>(GameObject go) =>
+            go == null ? new T[0] : go.GetComponents<Component>().Where(c => !(c is Behaviour) || ((Behaviour)c).isActiveAndEnabled).OfType<T>().ToArray();
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        private bool hasFocus = true;
+
+        public static EventSystem current { get; set; }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            var camera = Camera.main ?? Camera.allCameras.FirstOrDefault();
+            if (camera == null) return;
+            foreach (var hit in Physics.RaycastAll(camera.ScreenPointToRay(eventData.position)))
+            {
+                raycastResults.Add(new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance, worldPosition = hit.point });
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            current = this;
+        }
+
+        protected override void OnDisable()
+        {
+            if (current == this) current = null;
+            base.OnDisable();
+        }
+
+        protected virtual void OnApplicationFocus(bool hasFocus) => this.hasFocus = hasFocus;
+
+        protected virtual void Update()
+        {
+            if (current != this || !hasFocus) return;
+            var module = GetComponent<BaseInputModule>();
+            if (module != null && module.isActiveAndEnabled) module.Process();
+        }
+    }
+
+    [RequireComponent(typeof(EventSystem))]
+    public abstract class BaseInputModule : UIBehaviour
+    {
+        protected EventSystem eventSystem => GetComponent<EventSystem>();
+
+        public abstract void Process();
+
+        protected void HandlePointerExitAndEnter(PointerEventData currentPointerData, GameObject newEnterTarget)
+        {
+            if (currentPointerData.pointerEnter == newEnterTarget) return;
+            ExecuteEvents.Execute(currentPointerData.pointerEnter, currentPointerData, ExecuteEvents.pointerExitHandler);
+            currentPointerData.pointerEnter = newEnterTarget;
+            ExecuteEvents.Execute(newEnterTarget, currentPointerData, ExecuteEvents.pointerEnterHandler);
+        }
+    }
+}
