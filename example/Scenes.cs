@@ -155,7 +155,7 @@ namespace LannoLor.Example
             return clip;
         }
 
-        private static Reticle ReticlePrefab()
+        internal static Reticle ReticlePrefab()
         {
             var reticle = Host.Prefab("Reticle").AddComponent<Reticle>();
             Host.Set(reticle, "imageComponent", Child(reticle.gameObject, "Image").AddComponent<Image>());
