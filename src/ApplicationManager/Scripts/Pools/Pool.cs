@@ -36,7 +36,7 @@ namespace LannoLor.Application.Pools
 					case PoolType.RecyclingQueue:
 						return GetSpawnedAtIndex(0);
 					case PoolType.RecyclingStack:
-						return GetSpawnedAtIndex(maxCount - 1);
+						return GetSpawnedAtIndex(spawned.Count - 1);
 					default: throw new ArgumentOutOfRangeException();
 				}
 			}
