@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime { get; internal set; }
+        public static float deltaTime { get; internal set; } = 0.02f;
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static int renderedFrameCount { get; internal set; }

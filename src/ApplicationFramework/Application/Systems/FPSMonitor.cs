@@ -60,7 +60,7 @@ namespace LannoLor.Application.Systems
 
             // Average
             averageCounter++;
-            AverageFramesPerSecond = UnityEngine.Time.frameCount / averageCounter;
+            AverageFramesPerSecond = (int) (UnityEngine.Time.frameCount * UpdateRate / averageCounter);
 
             // Record fps
             if (FramesPerSecond > RecordHighestFramesPerSecond)
