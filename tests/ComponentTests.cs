@@ -59,6 +59,23 @@ namespace LannoLor.Tests
             return prefab;
         }
 
+        /// <summary>A ray gun at the origin with its line, one of its pools, and a target with health in front of it.</summary>
+        private static RayBasedProjectile Gun(GameObject root, string poolField, Pool pool, out ObjectHealth target)
+        {
+            var gunObject = Child(root, "Gun", Vector3.zero);
+            var gun = gunObject.AddComponent<RayBasedProjectile>();
+            gun.Damage = 10;
+            gun.FireRate = 0.5f;
+            Host.Set(gun, "emitterPoint", gunObject.transform);
+            Host.Set(gun, "emitterDirection", gunObject.transform);
+            Host.Set(gun, poolField, pool);
+            Host.Set(gun, "useLineRenderer", true);
+            var targetObject = Child(root, "Target", new Vector3(0f, 0f, 5f));
+            targetObject.AddComponent<BoxCollider>();
+            target = targetObject.AddComponent<ObjectHealth>();
+            return gun;
+        }
+
         [Fact]
         public void PoolsSpawnTheirInactiveMembersThenGiveNoneOrRecycle()
         {
@@ -143,21 +160,7 @@ namespace LannoLor.Tests
             RayBasedProjectile gun = null;
             ObjectHealth target = null;
             Pool impacts = null;
-            Arena(root =>
-            {
-                var gunObject = Child(root, "Gun", Vector3.zero);
-                gun = gunObject.AddComponent<RayBasedProjectile>();
-                gun.Damage = 10;
-                gun.FireRate = 0.5f;
-                impacts = NewPool(root, "Impacts", Pool.PoolType.Fixed, 3, MemberPrefab());
-                Host.Set(gun, "emitterPoint", gunObject.transform);
-                Host.Set(gun, "emitterDirection", gunObject.transform);
-                Host.Set(gun, "hitImpact", impacts);
-                Host.Set(gun, "useLineRenderer", true);
-                var targetObject = Child(root, "Target", new Vector3(0f, 0f, 5f));
-                targetObject.AddComponent<BoxCollider>();
-                target = targetObject.AddComponent<ObjectHealth>();
-            });
+            Arena(root => gun = Gun(root, "hitImpact", impacts = NewPool(root, "Impacts", Pool.PoolType.Fixed, 3, MemberPrefab()), out target));
             var line = gun.GetComponent<LineRenderer>();
             Assert.False(line.enabled);
 
@@ -180,21 +183,7 @@ namespace LannoLor.Tests
             RayBasedProjectile gun = null;
             ObjectHealth target = null;
             Pool flashes = null;
-            Arena(root =>
-            {
-                var gunObject = Child(root, "Gun", Vector3.zero);
-                gun = gunObject.AddComponent<RayBasedProjectile>();
-                gun.Damage = 10;
-                gun.FireRate = 0.5f;
-                flashes = NewPool(root, "Flashes", Pool.PoolType.RecyclingQueue, 2, MemberPrefab());
-                Host.Set(gun, "emitterPoint", gunObject.transform);
-                Host.Set(gun, "emitterDirection", gunObject.transform);
-                Host.Set(gun, "muzzleFlash", flashes);
-                Host.Set(gun, "useLineRenderer", true);
-                var targetObject = Child(root, "Target", new Vector3(0f, 0f, 5f));
-                targetObject.AddComponent<BoxCollider>();
-                target = targetObject.AddComponent<ObjectHealth>();
-            });
+            Arena(root => gun = Gun(root, "muzzleFlash", flashes = NewPool(root, "Flashes", Pool.PoolType.RecyclingQueue, 2, MemberPrefab()), out target));
 
             gun.ContinuousFiring();
             Host.Run(0.75f);

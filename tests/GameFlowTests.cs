@@ -50,6 +50,7 @@ namespace LannoLor.Tests
             player.Run(10);
 
             player.App.LoadGame(2, 0);
+            player.App.LoadGame(1, 2);
             player.Run(3);
 
             Assert.Equal(new[] { "Cannot load game index=2 of 2" }, player.Errors);
