@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, instance, args));
 
-        public void Call(string methodName, params object[] args) => Invoke(methodName, instance, args);
-
         public T GetStatic<T>(string fieldName)
         {
             var member = type.GetMember(fieldName, BindingFlags.Public | BindingFlags.Static).First();

@@ -30,13 +30,6 @@ namespace UnityEngine
 
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            var height = 2f * local.z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
-            return new Vector3(local.x / (height * aspect) + 0.5f, local.y / height + 0.5f, local.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 position)
         {
             var tangent = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static int renderedFrameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; internal set; } = 0.02f;
     }
 
     public enum KeyCode
@@ -122,15 +122,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Application.Log(LogType.Log, message?.ToString());
-
         public static void LogWarning(object message) => Application.Log(LogType.Warning, message?.ToString());
 
         public static void LogError(object message) => Application.Log(LogType.Error, message?.ToString());
 
         public static void LogException(Exception exception) => Application.Log(LogType.Exception, exception.ToString());
-
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
 
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
 

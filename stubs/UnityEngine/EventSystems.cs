@@ -24,8 +24,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
-
         protected virtual void OnEnable() { }
 
         protected virtual void Start() { }
@@ -39,11 +37,7 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { }
 
-        public bool used { get; private set; }
-
-        public virtual void Use() => used = true;
-
-        public virtual void Reset() => used = false;
+        public virtual void Reset() { }
     }
 
     public class PointerEventData : BaseEventData
@@ -61,7 +55,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public float distance;
-        public Vector3 worldPosition;
     }
 
     public static class ExecuteEvents
@@ -95,8 +88,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject { get; private set; }
 
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -106,7 +97,7 @@ namespace UnityEngine.EventSystems
             if (camera == null) return;
             foreach (var hit in Physics.RaycastAll(camera.ScreenPointToRay(eventData.position)))
             {
-                raycastResults.Add(new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance, worldPosition = hit.point });
+                raycastResults.Add(new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance });
             }
         }
 

@@ -67,8 +67,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject gameObject => this;
-
         public string tag { get; set; } = "Untagged";
 
         public bool activeSelf => active;
@@ -172,19 +170,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => GameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => GameObject.GetComponent(type);
-
-        public T[] GetComponents<T>() => GameObject.GetComponents<T>();
-
         public T GetComponentInChildren<T>(bool includeInactive = false) => GameObject.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => GameObject.GetComponentsInChildren(includeInactive, result);
-
         public T GetComponentInParent<T>() => GameObject.GetComponentInParent<T>();
-
-        public void SendMessage(string methodName, object value = null) => GameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -216,8 +206,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.Owner == this && c.Routine == routine);
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(c => c.Owner == this);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
@@ -269,10 +257,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public Vector3 forward => rotation * Vector3.forward;
-
-        public Vector3 up => rotation * Vector3.up;
-
-        public Vector3 right => rotation * Vector3.right;
 
         public Transform GetChild(int index) => Children[index];
 

@@ -128,7 +128,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public bool useGravity = true;
-        public bool isKinematic;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -147,15 +146,12 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics
@@ -189,7 +185,7 @@ namespace UnityEngine
 
         internal static void Simulate(float step)
         {
-            foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic && b.gameObject.IsLive && b.gameObject.activeInHierarchy))
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => b.gameObject.IsLive && b.gameObject.activeInHierarchy))
             {
                 if (body.useGravity) body.velocity += gravity * step;
                 body.transform.position += body.velocity * step;

@@ -31,8 +31,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => Data != null && Data.Loaded;
 
-        public bool IsValid() => Data != null;
-
         public GameObject[] GetRootGameObjects() => Data == null ? new GameObject[0] : Data.Roots.ToArray();
 
         public void GetRootGameObjects(List<GameObject> rootGameObjects)
