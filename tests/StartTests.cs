@@ -1,3 +1,6 @@
+using System.IO;
+using StandIn;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace LannoLor.Tests
@@ -15,6 +18,20 @@ namespace LannoLor.Tests
             Assert.Equal("GameManager", player.Level.name);
             Assert.NotNull(player.Level.Reticle);
             Assert.False(player.App.UIManager.LoadingStatus.IsLoadingOrShowing);
+            Assert.Empty(player.Errors);
+        }
+
+        [Fact]
+        public void QuittingTearsEveryManagerDownAndSavesThePreferences()
+        {
+            File.Delete(Player.PlayerPrefsPath);
+            var player = new Player();
+            player.Run(10);
+
+            Host.Quit();
+
+            Assert.Equal(0, SceneManager.sceneCount);
+            Assert.True(File.Exists(Player.PlayerPrefsPath));
             Assert.Empty(player.Errors);
         }
     }

@@ -41,7 +41,6 @@ namespace LannoLor.Application
 		public TimeManager TimeManager => timeManager;
 		public InputManager InputManager => inputManager;
 		public ScoringManager ScoringManager => scoringManager;
-		internal SoundManager SoundManager => soundManager;
 		internal SystemManager SystemManager => systemManager;
 		internal UIManager UIManager => uiManager;
 		internal GameDataLoader GameDataLoader => gameDataLoader;
@@ -80,6 +79,7 @@ namespace LannoLor.Application
 			systemManager.OnAwake(this);
 			timeManager.OnAwake(this);
 			localizationManager.OnAwake(this);
+			// Before the InputManager, whose input the UIManager lets go of when the application is destroyed.
 			uiManager.OnAwake(this);
 			inputManager.OnAwake(this);
 			gameDataLoader.OnAwake(this);
