@@ -110,20 +110,22 @@ namespace LannoLor.Tests
             var player = new Player();
             var battery = player.App.SystemManager.Battery;
             var memory = player.App.SystemManager.Memory;
+            Host.Frame(0.1f);
+            Assert.True(memory.Profile.TotalReservedMemory > 0);
+            Host.AllocatedMemory = 100L << 20;
+            Host.ReservedMemory = 1000L << 20;
+            Host.Frame(0.1f);
             var log = string.Empty;
             battery.OnLevelChanged += level => log += level + " ";
             battery.OnStatusChanged += status => log += status + " ";
             memory.OnLowMemoryWarning += () => log += "low ";
 
-            Host.Frame(0.1f);
-            Assert.True(memory.Profile.TotalReservedMemory > 0);
             Host.SetBattery(0.5f, BatteryStatus.Discharging);
             Host.SetMemorySizes(4096, 1024);
             Host.Frame(0.1f);
             Host.SetBattery(0.5005f, BatteryStatus.Charging);
             Host.Frame(0.1f);
             Host.AllocatedMemory = 900L << 20;
-            Host.ReservedMemory = 1000L << 20;
             Host.Frame(0.1f);
             Host.AllocatedMemory = 500L << 20;
             Host.Frame(0.1f);
