@@ -19,7 +19,8 @@ namespace LannoLor.Tests
     /// </summary>
     internal sealed class Player
     {
-        internal static readonly string PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "lannolor-tests-" + Environment.ProcessId, "prefs");
+        internal static readonly string PlayerPrefsPath =
+            Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lannolor-tests-" + Environment.ProcessId)).FullName, "prefs");
 
         internal readonly List<string> Errors = new List<string>();
         internal readonly List<string> Warnings = new List<string>();
