@@ -45,7 +45,7 @@ namespace I2.Loc
         public static string CurrentLanguageCode { get; private set; } = string.Empty;
 
         private static IEnumerable<KeyValuePair<string, string>> Languages =>
-            UnityEngine.Object.FindObjectsOfType<LanguageSource>().SelectMany(source => source.GetLanguages().Zip(source.GetLanguagesCode(), (name, code) => new KeyValuePair<string, string>(name, code)));
+            Engine.Find<LanguageSource>(false).SelectMany(source => source.GetLanguages().Zip(source.GetLanguagesCode(), (name, code) => new KeyValuePair<string, string>(name, code)));
 
         public static string GetLanguageFromCode(string code, bool exactMatch = true) =>
             Languages.FirstOrDefault(language => string.Equals(exactMatch ? language.Value : Part(language.Value), exactMatch ? code : Part(code), StringComparison.OrdinalIgnoreCase)).Key ?? string.Empty;
@@ -63,7 +63,7 @@ namespace I2.Loc
         internal static string Translate(string term)
         {
             string translation = null;
-            return UnityEngine.Object.FindObjectsOfType<LanguageSource>().Any(source => source.TryTranslate(term, CurrentLanguage, out translation)) ? translation : term;
+            return Engine.Find<LanguageSource>(false).Any(source => source.TryTranslate(term, CurrentLanguage, out translation)) ? translation : term;
         }
 
         internal static void Reset() => CurrentLanguage = CurrentLanguageCode = string.Empty;

@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public static Camera main => allCameras.FirstOrDefault(camera => camera.tag == "MainCamera");
 
-        public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(camera => camera.gameObject.IsLive && camera.isActiveAndEnabled).ToArray();
+        public static Camera[] allCameras => Engine.Find<Camera>(false).Where(camera => camera.gameObject.IsLive && camera.isActiveAndEnabled).ToArray();
 
         public static int allCamerasCount => allCameras.Length;
 

@@ -446,7 +446,7 @@ namespace UnityEngine
             Time.renderedFrameCount++;
             Time.time += deltaTime;
             Input.BeginFrame();
-            foreach (var camera in Object.FindObjectsOfType<Camera>())
+            foreach (var camera in Engine.Find<Camera>(false))
             {
                 camera.transform.localPosition = VR.InputTracking.GetLocalPosition(VR.VRNode.Head);
                 camera.transform.localRotation = VR.InputTracking.GetLocalRotation(VR.VRNode.Head);

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent);
 
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>(false);
-
         private static bool IsNull(Object obj) => ReferenceEquals(obj, null) || obj.Destroyed;
     }
 
