@@ -181,11 +181,11 @@ namespace UnityEngine
             return hits.OrderBy(hit => hit.distance).ToArray();
         }
 
-        private static Collider[] LiveColliders() => Engine.Find<Collider>(false).Where(c => c.enabled && c.gameObject.IsLive && c.gameObject.activeInHierarchy).ToArray();
+        private static Collider[] LiveColliders() => Engine.Find<Collider>(false).Where(c => c.enabled && c.gameObject.IsLive).ToArray();
 
         internal static void Simulate(float step)
         {
-            foreach (var body in Engine.Find<Rigidbody>(false).Where(b => b.gameObject.IsLive && b.gameObject.activeInHierarchy))
+            foreach (var body in Engine.Find<Rigidbody>(false).Where(b => b.gameObject.IsLive))
             {
                 if (body.useGravity) body.velocity += gravity * step;
                 body.transform.position += body.velocity * step;
