@@ -1,29 +1,43 @@
-// Stand-in for Chronos (Asset Store time control): a Timekeeper keeps the global time scale, and each Timeline's time
-// runs at that scale, so what waits on a Timeline stops while the scale is 0.
+// Stand-in for Chronos (Asset Store time control): a Timekeeper keeps the global clocks by key, and each Timeline's time
+// runs at the scale of its global clock, so what waits on a Timeline stops while that clock's scale is 0.
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Chronos
 {
     public class Timekeeper : MonoBehaviour
     {
-        internal static Timekeeper Instance;
+        private readonly Dictionary<string, GlobalClock> clocks = new Dictionary<string, GlobalClock>();
 
-        public float timeScale = 1f;
-
-        private void Awake() => Instance = this;
-
-        private void OnDestroy()
+        public GlobalClock Clock(string key)
         {
-            if (Instance == this) Instance = null;
+            GlobalClock clock;
+            if (!clocks.TryGetValue(key, out clock)) clocks[key] = clock = new GlobalClock();
+            return clock;
         }
+    }
+
+    public class GlobalClock
+    {
+        public float localTimeScale = 1f;
     }
 
     public class Timeline : MonoBehaviour
     {
-        public float timeScale => Timekeeper.Instance != null ? Timekeeper.Instance.timeScale : 1f;
+        public string globalClockKey = "Root";
 
-        public float deltaTime => Time.deltaTime * timeScale;
+        public float deltaTime => Time.deltaTime * TimeScale;
+
+        private float TimeScale
+        {
+            get
+            {
+                var timekeeper = Engine.Find<Timekeeper>(false).FirstOrDefault();
+                return timekeeper != null ? timekeeper.Clock(globalClockKey).localTimeScale : 1f;
+            }
+        }
 
         public IEnumerator WaitForSeconds(float seconds)
         {

@@ -78,5 +78,7 @@ namespace I2.Loc
         public string Translation { get; private set; }
 
         public void OnLocalize(bool Force = false) => Translation = LocalizationManager.Translate(Term);
+
+        private void OnEnable() => OnLocalize();
     }
 }

@@ -28,7 +28,7 @@ namespace LannoLor.Tests
             Assert.Equal(LevelPaused, player.Status);
             Assert.True(level.IsPaused && gamePaused);
             Assert.True(player.App.TimeManager.GetClockController<ChronosClockController>().GamePaused);
-            Assert.Equal(0f, Player.Find<Timekeeper>("Clock").timeScale);
+            Assert.Equal(0f, Player.Find<Timekeeper>("Clock").Clock("Root").localTimeScale);
             Assert.True(animator.GetBool(Animator.StringToHash("MenuOn")));
             Assert.False(animator.GetBool(Animator.StringToHash("ButtonOn")));
 
@@ -36,7 +36,7 @@ namespace LannoLor.Tests
             player.Run(10);
 
             Assert.Equal("scenes: ApplicationManager, Home | game 0 level 0 | pause menu closed | language English", player.Status);
-            Assert.Equal(1f, Player.Find<Timekeeper>("Clock").timeScale);
+            Assert.Equal(1f, Player.Find<Timekeeper>("Clock").Clock("Root").localTimeScale);
             Assert.Empty(player.Errors);
         }
 
@@ -54,7 +54,7 @@ namespace LannoLor.Tests
 
             Assert.Equal(LevelPlaying, player.Status);
             Assert.False(player.Level.IsPaused);
-            Assert.Equal(1f, Player.Find<Timekeeper>("Clock").timeScale);
+            Assert.Equal(1f, Player.Find<Timekeeper>("Clock").Clock("Root").localTimeScale);
         }
 
         [Fact]

@@ -56,10 +56,10 @@ namespace LannoLor.Tests
         }
 
         [Theory]
-        [InlineData("de", "German", "de", "Spielen")]
-        [InlineData("de-DE", "German", "de", "Spielen")]
-        [InlineData("fr-FR", "English", "en", "Play")]
-        public void TheLanguageFollowsTheLocale(string culture, string language, string code, string play)
+        [InlineData("de", "German", "de", "Spielen", "Fortsetzen")]
+        [InlineData("de-DE", "German", "de", "Spielen", "Fortsetzen")]
+        [InlineData("fr-FR", "English", "en", "Play", "Resume")]
+        public void TheLanguageFollowsTheLocale(string culture, string language, string code, string play, string resume)
         {
             var player = new Player(culture: culture);
             player.Run(10);
@@ -67,6 +67,11 @@ namespace LannoLor.Tests
             Assert.Equal(language, I2.Loc.LocalizationManager.CurrentLanguage);
             Assert.Equal(code, I2.Loc.LocalizationManager.CurrentLanguageCode);
             Assert.Equal(play, Player.Find<I2.Loc.Localize>("Play").Translation);
+
+            player.Look("Play");
+            player.Run(14);
+            player.Key("Escape");
+            Assert.Equal(resume, Player.Find<I2.Loc.Localize>("Resume").Translation);
         }
 
         [Fact]

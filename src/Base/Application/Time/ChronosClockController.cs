@@ -12,7 +12,7 @@ namespace LannoLor.Application.Time
 		public override bool GamePaused
 		{
 			get { return gamePaused; }
-			set { GetComponent<Timekeeper>().timeScale = (gamePaused = value) ? 0f : 1f; }
+			set { GetComponent<Timekeeper>().Clock("Root").localTimeScale = (gamePaused = value) ? 0f : 1f; }
 		}
 	}
 }
