@@ -12,7 +12,6 @@ namespace LannoLor.Example
     {
         internal Animator Animator;
         internal CanvasGroup CanvasGroup;
-        internal GameObject Target;
         internal GameObject Shows;
         internal string[] ShowWhile = new string[0];
         internal string IntroEvent;
@@ -61,6 +60,6 @@ namespace LannoLor.Example
             }
         }
 
-        private void Send(string clipEvent) => (Target != null ? Target : gameObject).SendMessage(clipEvent);
+        private void Send(string clipEvent) => gameObject.SendMessage(clipEvent);
     }
 }

@@ -284,7 +284,7 @@ namespace LannoLor.Tests
                 body.AddComponent<Rigidbody>().useGravity = false;
                 events = body.AddComponent<InteractionEvents>();
                 (wall = Child(root, "Wall", new Vector3(0f, 0f, 0.5f))).AddComponent<BoxCollider>();
-                (zone = Child(root, "Zone", new Vector3(0f, 0f, 20f))).AddComponent<SphereCollider>().isTrigger = true;
+                (zone = Child(root, "Zone", new Vector3(0f, 0f, 20f))).AddComponent<BoxCollider>().isTrigger = true;
             });
             var log = string.Empty;
             events.OnCollisionEnterEvent.AddListener(c => log += "enter:" + c.gameObject.name + " ");

@@ -19,11 +19,7 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, instance, args));
 
-        public T GetStatic<T>(string fieldName)
-        {
-            var member = type.GetMember(fieldName, BindingFlags.Public | BindingFlags.Static).First();
-            return Wrap<T>(member is FieldInfo ? ((FieldInfo)member).GetValue(null) : ((PropertyInfo)member).GetValue(null));
-        }
+        public T GetStatic<T>(string fieldName) => Wrap<T>(type.GetField(fieldName, BindingFlags.Public | BindingFlags.Static).GetValue(null));
 
         public T CallStatic<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, null, args));
 

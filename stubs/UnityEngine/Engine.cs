@@ -9,38 +9,16 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-
-        public WaitForSeconds(float seconds) { Seconds = seconds; }
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current => null;
-
-        public bool MoveNext() => keepWaiting;
-
-        public void Reset() { }
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
-        internal object Waiting;
-        internal float ResumeTime;
         internal int SteppedFrame;
         internal bool Done;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal Action<AsyncOperation> Step;
         internal int CreatedFrame = Time.frameCount;
@@ -135,22 +113,6 @@ namespace UnityEngine
             Object mapped;
             if (value == null || value is string || value.GetType().IsValueType) return true;
             if (value is Object) { if (map.TryGetValue((Object)value, out mapped)) copy = mapped; return true; }
-            if (value is Array)
-            {
-                var array = (Array)((Array)value).Clone();
-                for (var i = 0; i < array.Length; i++) { object element; if (TryCopy(array.GetValue(i), map, out element)) array.SetValue(element, i); }
-                copy = array;
-                return true;
-            }
-
-            if (value is IList && value.GetType().IsGenericType)
-            {
-                var list = (IList)Activator.CreateInstance(value.GetType());
-                foreach (var item in (IList)value) { object element; TryCopy(item, map, out element); list.Add(element); }
-                copy = list;
-                return true;
-            }
-
             if (!IsSerializableClass(value.GetType())) return false;
             copy = Activator.CreateInstance(value.GetType(), true);
             Copy(value, copy, map);
@@ -163,7 +125,7 @@ namespace UnityEngine
         internal static readonly List<SceneData> Scenes = new List<SceneData>();
         internal static SceneData ActiveScene;
         internal static SceneData BuildingScene;
-        private static readonly List<Object> PendingDestroy = new List<Object>();
+        private static readonly List<GameObject> PendingDestroy = new List<GameObject>();
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>> Invokes = new List<KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>>();
         private static readonly List<AsyncOperation> Operations = new List<AsyncOperation>();
@@ -213,7 +175,7 @@ namespace UnityEngine
                 Messages.Send(behaviour, "Awake");
             }
 
-            if (behaviour.enabled && !behaviour.Enabled && behaviour.gameObject.activeInHierarchy)
+            if (!behaviour.Enabled && behaviour.gameObject.activeInHierarchy)
             {
                 behaviour.Enabled = true;
                 Messages.Send(behaviour, "OnEnable");
@@ -247,85 +209,47 @@ namespace UnityEngine
             if (wasActive && !isActive) Sleep(gameObject, false);
         }
 
-        internal static void EnabledChanged(MonoBehaviour behaviour)
-        {
-            if (behaviour.enabled) Wake(behaviour);
-            else if (behaviour.Enabled)
-            {
-                behaviour.Enabled = false;
-                Messages.Send(behaviour, "OnDisable");
-            }
-        }
-
-        internal static void Destroy(Object obj)
+        internal static void Destroy(GameObject obj)
         {
             if (!ReferenceEquals(obj, null) && !PendingDestroy.Contains(obj)) PendingDestroy.Add(obj);
         }
 
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(GameObject gameObject)
         {
-            if (obj.Destroyed) return;
-            var gameObject = obj as GameObject;
-            if (gameObject != null)
+            if (gameObject.Destroyed) return;
+            if (gameObject.IsLive) Sleep(gameObject, true);
+            if (gameObject.transform.parent != null) gameObject.transform.parent.Children.Remove(gameObject.transform);
+            else gameObject.Scene?.Roots.Remove(gameObject);
+            foreach (var each in gameObject.Descendants(true).ToArray())
             {
-                if (gameObject.IsLive) Sleep(gameObject, true);
-                if (gameObject.transform.parent != null) gameObject.transform.parent.Children.Remove(gameObject.transform);
-                else gameObject.Scene?.Roots.Remove(gameObject);
-                foreach (var each in gameObject.Descendants(true).ToArray())
-                {
-                    each.Destroyed = true;
-                    foreach (var component in each.Components) component.Destroyed = true;
-                }
-
-                return;
+                each.Destroyed = true;
+                foreach (var component in each.Components) component.Destroyed = true;
             }
-
-            var behaviour = obj as MonoBehaviour;
-            if (behaviour != null && behaviour.gameObject.IsLive)
-            {
-                if (behaviour.Enabled) Messages.Send(behaviour, "OnDisable");
-                StopCoroutines(c => c.Owner == behaviour);
-                if (behaviour.Awoken) Messages.Send(behaviour, "OnDestroy");
-            }
-
-            var asComponent = obj as Component;
-            if (asComponent != null) asComponent.gameObject.Components.Remove(asComponent);
-            obj.Destroyed = true;
         }
 
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static GameObject Instantiate(GameObject original, Transform parent)
         {
             var map = new Dictionary<Object, Object>();
-            var originalComponent = original as Component;
-            var originalObject = original as GameObject ?? originalComponent?.gameObject;
-            if (originalObject == null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                Serialization.Copy(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
-            var clone = Clone(originalObject, map);
+            var clone = Clone(original, map);
             foreach (var pair in map.ToArray())
             {
                 if (!(pair.Key is Transform) && pair.Key is Component) Serialization.Copy(pair.Key, pair.Value, map);
             }
 
-            clone.name = originalObject.name + "(Clone)";
+            clone.name = original.name + "(Clone)";
             if (parent != null)
             {
                 clone.transform.SetParent(parent, false);
             }
             else
             {
-                clone.transform.localPosition = originalObject.transform.position;
-                clone.transform.localRotation = originalObject.transform.rotation;
+                clone.transform.localPosition = original.transform.position;
+                clone.transform.localRotation = original.transform.rotation;
                 Place(clone);
                 Wake(clone);
             }
 
-            return originalComponent != null ? map[originalComponent] : clone;
+            return clone;
         }
 
         private static GameObject Clone(GameObject original, Dictionary<Object, Object> map)
@@ -373,15 +297,6 @@ namespace UnityEngine
             }
         }
 
-        private static bool Ready(Coroutine coroutine)
-        {
-            var waiting = coroutine.Waiting;
-            if (waiting is WaitForSeconds) return Time.time >= coroutine.ResumeTime;
-            if (waiting is Coroutine) return ((Coroutine)waiting).Done;
-            if (waiting is AsyncOperation) return ((AsyncOperation)waiting).isDone;
-            return true;
-        }
-
         private static void Step(Coroutine coroutine)
         {
             coroutine.SteppedFrame = Time.frameCount;
@@ -406,16 +321,9 @@ namespace UnityEngine
                     continue;
                 }
 
-                var current = routine.Current;
-                if (current is IEnumerator)
-                {
-                    coroutine.Stack.Push((IEnumerator)current);
-                    continue;
-                }
-
-                coroutine.Waiting = current;
-                if (current is WaitForSeconds) coroutine.ResumeTime = Time.time + ((WaitForSeconds)current).Seconds;
-                return;
+                var current = routine.Current as IEnumerator;
+                if (current == null) return;
+                coroutine.Stack.Push(current);
             }
 
             coroutine.Done = true;
@@ -471,7 +379,7 @@ namespace UnityEngine
             Call(LiveBehaviours(), "Update");
             foreach (var coroutine in Coroutines.ToArray())
             {
-                if (!coroutine.Done && coroutine.SteppedFrame != Time.frameCount && Ready(coroutine)) Step(coroutine);
+                if (!coroutine.Done && coroutine.SteppedFrame != Time.frameCount) Step(coroutine);
             }
 
             foreach (var invoke in Invokes.Where(i => i.Key <= Time.time).ToArray())

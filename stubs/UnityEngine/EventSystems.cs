@@ -12,16 +12,6 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void OnEnable() { }
@@ -48,7 +38,6 @@ namespace UnityEngine.EventSystems
         public Vector2 delta { get; set; }
         public bool dragging { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public struct RaycastResult
@@ -62,10 +51,6 @@ namespace UnityEngine.EventSystems
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler => (handler, data) => handler.OnPointerClick((PointerEventData)data);
-
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler => (handler, data) => handler.OnPointerEnter((PointerEventData)data);
-
-        public static EventFunction<IPointerExitHandler> pointerExitHandler => (handler, data) => handler.OnPointerExit((PointerEventData)data);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -86,9 +71,7 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
@@ -130,12 +113,7 @@ namespace UnityEngine.EventSystems
 
         public abstract void Process();
 
-        protected void HandlePointerExitAndEnter(PointerEventData currentPointerData, GameObject newEnterTarget)
-        {
-            if (currentPointerData.pointerEnter == newEnterTarget) return;
-            ExecuteEvents.Execute(currentPointerData.pointerEnter, currentPointerData, ExecuteEvents.pointerExitHandler);
-            currentPointerData.pointerEnter = newEnterTarget;
-            ExecuteEvents.Execute(newEnterTarget, currentPointerData, ExecuteEvents.pointerEnterHandler);
-        }
+        /// <summary>Sends pointer enter and exit events; no handler of them is used, so there is nothing to send.</summary>
+        protected void HandlePointerExitAndEnter(PointerEventData currentPointerData, GameObject newEnterTarget) { }
     }
 }

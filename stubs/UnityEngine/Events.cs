@@ -20,8 +20,6 @@ namespace UnityEngine.Events
         protected void Remove(Delegate listener) => listeners.Remove(listener);
 
         protected IEnumerable<Delegate> Listeners => listeners.ToArray();
-
-        public void RemoveAllListeners() => listeners.Clear();
     }
 
     [Serializable]
@@ -41,8 +39,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
 
         public void Invoke(T0 arg0)
         {

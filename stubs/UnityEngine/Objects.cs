@@ -32,13 +32,11 @@ namespace UnityEngine
 
         public override int GetHashCode() => base.GetHashCode();
 
-        public override string ToString() => name;
+        public static void Destroy(GameObject obj) => Engine.Destroy(obj);
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj);
+        public static GameObject Instantiate(GameObject original) => Engine.Instantiate(original, null);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent);
+        public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Instantiate(original, parent);
 
         private static bool IsNull(Object obj) => ReferenceEquals(obj, null) || obj.Destroyed;
     }
@@ -50,8 +48,6 @@ namespace UnityEngine
         internal SceneData Scene;
 
         private bool active = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
 
@@ -164,7 +160,7 @@ namespace UnityEngine
 
         public Transform transform => GameObject.transform;
 
-        public string tag { get => GameObject.tag; set => GameObject.tag = value; }
+        public string tag => GameObject.tag;
 
         public T GetComponent<T>() => GameObject.GetComponent<T>();
 
@@ -177,20 +173,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [SerializeField] private bool enabledState = true;
-
-        public bool enabled
-        {
-            get => enabledState;
-            set
-            {
-                if (enabledState == value) return;
-                enabledState = value;
-                if (this is MonoBehaviour && GameObject.IsLive && GameObject.activeInHierarchy) Engine.EnabledChanged((MonoBehaviour)this);
-            }
-        }
-
-        public bool isActiveAndEnabled => enabledState && GameObject.activeInHierarchy;
+        public bool isActiveAndEnabled => GameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -230,7 +213,7 @@ namespace UnityEngine
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
@@ -250,7 +233,7 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's physics, kept plain: axis-aligned boxes and spheres, rays against them,
+// Stand-in for the Unity engine's physics, kept plain: axis-aligned boxes, rays against them,
 // rigidbodies moved each fixed step, and the collision and trigger messages of overlapping colliders.
 using System;
 using System.Collections.Generic;
@@ -8,9 +8,6 @@ namespace UnityEngine
 {
     public enum ForceMode
     {
-        Force,
-        Acceleration,
-        Impulse,
         VelocityChange
     }
 
@@ -23,17 +20,9 @@ namespace UnityEngine
 
         internal Vector3 WorldCenter(Vector3 center) => transform.TransformPoint(center);
 
-        internal abstract Vector3 Closest(Vector3 point);
-
         internal abstract bool Raycast(Ray ray, out float distance);
 
-        internal bool Overlaps(Collider other)
-        {
-            var sphere = other as SphereCollider;
-            if (sphere != null) return Vector3.Distance(Closest(sphere.Center), sphere.Center) <= sphere.WorldRadius;
-            var box = (BoxCollider)other;
-            return this is BoxCollider ? box.Overlaps((BoxCollider)this) : other.Overlaps(this);
-        }
+        internal abstract bool Overlaps(Collider other);
     }
 
     public sealed class BoxCollider : Collider
@@ -50,14 +39,9 @@ namespace UnityEngine
             }
         }
 
-        internal override Vector3 Closest(Vector3 point)
+        internal override bool Overlaps(Collider collider)
         {
-            Vector3 c = WorldCenter(center), h = Half;
-            return new Vector3(Mathf.Clamp(point.x, c.x - h.x, c.x + h.x), Mathf.Clamp(point.y, c.y - h.y, c.y + h.y), Mathf.Clamp(point.z, c.z - h.z, c.z + h.z));
-        }
-
-        internal bool Overlaps(BoxCollider other)
-        {
+            var other = (BoxCollider)collider;
             Vector3 d = WorldCenter(center) - other.WorldCenter(other.center), h = Half + other.Half;
             return Math.Abs(d.x) <= h.x && Math.Abs(d.y) <= h.y && Math.Abs(d.z) <= h.z;
         }
@@ -88,57 +72,12 @@ namespace UnityEngine
         }
     }
 
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        internal Vector3 Center => WorldCenter(center);
-
-        internal float WorldRadius
-        {
-            get
-            {
-                var scale = transform.lossyScale;
-                return radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-            }
-        }
-
-        internal override Vector3 Closest(Vector3 point)
-        {
-            var offset = point - Center;
-            return offset.magnitude <= WorldRadius ? point : Center + offset.normalized * WorldRadius;
-        }
-
-        internal override bool Raycast(Ray ray, out float distance)
-        {
-            var offset = ray.origin - Center;
-            float b = Vector3.Dot(offset, ray.direction), c = Vector3.Dot(offset, offset) - WorldRadius * WorldRadius;
-            var discriminant = b * b - c;
-            distance = 0f;
-            if (discriminant < 0f) return false;
-            var root = (float)Math.Sqrt(discriminant);
-            distance = -b - root >= 0f ? -b - root : -b + root;
-            return distance >= 0f;
-        }
-    }
-
     public sealed class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
         public bool useGravity = true;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force;
     }
 
     public struct RaycastHit

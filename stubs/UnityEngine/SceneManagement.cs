@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
     {
         internal readonly List<GameObject> Roots = new List<GameObject>();
         internal string Name;
-        internal bool Loaded;
         internal bool Live;
     }
 
@@ -29,7 +28,7 @@ namespace UnityEngine.SceneManagement
 
         public string name => Data?.Name;
 
-        public bool isLoaded => Data != null && Data.Loaded;
+        public bool isLoaded => Data != null && Data.Live;
 
         public GameObject[] GetRootGameObjects() => Data == null ? new GameObject[0] : Data.Roots.ToArray();
 
@@ -87,7 +86,6 @@ namespace UnityEngine.SceneManagement
             {
                 operation.progress = Mathf.Min(0.9f, operation.progress + 0.45f);
                 if (operation.progress < 0.9f || !operation.allowSceneActivation) return;
-                if (mode == LoadSceneMode.Single) foreach (var scene in Engine.Scenes.ToArray()) Unload(scene);
                 Build(Create(sceneName), mode);
                 operation.progress = 1f;
                 operation.isDone = true;
@@ -143,7 +141,7 @@ namespace UnityEngine.SceneManagement
         {
             var building = Engine.BuildingScene;
             Engine.BuildingScene = data;
-            data.Loaded = data.Live = true;
+            data.Live = true;
             foreach (var root in data.Roots.ToArray()) Engine.Wake(root);
             Engine.BuildingScene = building;
             sceneLoaded(new Scene(data), mode);
@@ -151,9 +149,9 @@ namespace UnityEngine.SceneManagement
 
         internal static void Unload(SceneData data)
         {
-            if (!data.Loaded) return;
+            if (!data.Live) return;
             foreach (var root in data.Roots.ToArray()) Engine.DestroyNow(root);
-            data.Loaded = data.Live = false;
+            data.Live = false;
             Engine.Scenes.Remove(data);
             if (Engine.ActiveScene == data) Engine.ActiveScene = Engine.Scenes.FirstOrDefault();
             sceneUnloaded(new Scene(data));
