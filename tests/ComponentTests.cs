@@ -12,27 +12,30 @@ using Xunit;
 
 namespace LannoLor.Tests
 {
-    public class ComponentTests
+    public class ComponentTests : IDisposable
     {
         private Player player;
         private ChronosClockController clock;
 
-        /// <summary>Loads a level scene "Arena" whose root has a Timeline, with the clock that pauses it.</summary>
+        /// <summary>Starts the example up to its home level, then loads a scene "Arena" beside it whose root has a Timeline, paused by the application's clock.</summary>
         private GameObject Arena(Action<GameObject> build)
         {
-            player = new Player(false);
+            player = new Player();
+            player.Run(10);
+            clock = player.App.TimeManager.GetClockController<ChronosClockController>();
             GameObject root = null;
             Host.RegisterScene("Arena", () =>
             {
-                clock = new GameObject("Clock").AddComponent<ChronosClockController>();
                 root = new GameObject("Arena");
                 root.AddComponent<Timeline>();
                 build(root);
             });
-            SceneManager.LoadScene("Arena");
-            Host.Frame(1f / 60f);
+            var loading = SceneManager.LoadSceneAsync("Arena", LoadSceneMode.Additive);
+            while (!loading.isDone) Host.Frame(1f / 60f);
             return root;
         }
+
+        public void Dispose() => Assert.Empty(player.Errors);
 
         private static GameObject Child(GameObject parent, string name, Vector3 position)
         {

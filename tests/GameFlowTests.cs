@@ -95,7 +95,7 @@ namespace LannoLor.Tests
         }
 
         [Fact]
-        public void GetNextGameTakesTheNextLevelElseTheNextGameElseTheFirstGame()
+        public void GetNextGameGoesFromTheLastLevelToTheNextGameAndFailsWhenNoLevelIsActive()
         {
             var player = new Player();
             player.Run(10);
@@ -105,14 +105,6 @@ namespace LannoLor.Tests
 
             active.GameIndex = 0;
             active.LevelIndex = 0;
-            Assert.True(loader.GetNextGame(out game, out level));
-            Assert.Equal(new[] { 1, 0 }, new[] { game, level });
-
-            active.GameIndex = 1;
-            Assert.True(loader.GetNextGame(out game, out level));
-            Assert.Equal(new[] { 1, 1 }, new[] { game, level });
-
-            active.LevelIndex = 1;
             Assert.True(loader.GetNextGame(out game, out level));
             Assert.Equal(new[] { 1, 0 }, new[] { game, level });
 

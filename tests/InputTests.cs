@@ -129,8 +129,11 @@ namespace LannoLor.Tests
             Assert.Equal("moved(0.0, 1.0, 0.0) turned(0.0, 90.0, 0.0) hand(0.5, 0.0, 0.0) ", log);
             Assert.Empty(player.Errors);
 
+            log = string.Empty;
+            tracking.HeadRotationUpdate += onRotation;
             tracking.RecenterHmd();
-            Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, InputTracking.GetLocalRotation(VRNode.Head)), 1);
+            Host.Frame(0.1f);
+            Assert.Contains("turned(0.0, 0.0, 0.0) ", log);
         }
 
         [Fact]

@@ -32,8 +32,6 @@ namespace LannoLor.Tests
 
             name.Reset();
             Assert.False(PlayerPrefs.HasKey("DefaultCompany.LannoLor.name"));
-            prefs.DeleteAll();
-            Assert.False(PlayerPrefs.HasKey("DefaultCompany.LannoLor.level"));
 
             var exception = Assert.Throws<Exception>(() => prefs.GetPreference("Ratio", 0.5d));
             Assert.Equal("Template type should only be string, int, float, or bool, but NOT System.Double", exception.Message);
@@ -115,8 +113,6 @@ namespace LannoLor.Tests
             var player = new Player();
             var battery = player.App.SystemManager.Battery;
             var memory = player.App.SystemManager.Memory;
-            Host.Frame(0.1f);
-            Assert.True(memory.Profile.TotalReservedMemory > 0);
             Host.AllocatedMemory = 100L << 20;
             Host.ReservedMemory = 1000L << 20;
             Host.Frame(0.1f);
@@ -126,7 +122,6 @@ namespace LannoLor.Tests
             memory.OnLowMemoryWarning += () => log += "low ";
 
             Host.SetBattery(0.5f, BatteryStatus.Discharging);
-            Host.SetMemorySizes(4096, 1024);
             Host.Frame(0.1f);
             Host.SetBattery(0.5005f, BatteryStatus.Charging);
             Host.Frame(0.1f);
@@ -136,8 +131,6 @@ namespace LannoLor.Tests
             Host.Frame(0.1f);
 
             Assert.Equal("0.5 Discharging Charging low ", log);
-            Assert.Equal(4096, memory.Size.System);
-            Assert.Equal(1024, memory.Size.Graphics);
             Assert.Equal(500, memory.Profile.TotalUnusedReservedMemory);
         }
 

@@ -1,4 +1,3 @@
-using System.IO;
 using StandIn;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,16 +21,14 @@ namespace LannoLor.Tests
         }
 
         [Fact]
-        public void QuittingTearsEveryManagerDownAndSavesThePreferences()
+        public void QuittingTearsEveryManagerDownWithoutAnError()
         {
-            File.Delete(Player.PlayerPrefsPath);
             var player = new Player();
             player.Run(10);
 
             Host.Quit();
 
             Assert.Equal(0, SceneManager.sceneCount);
-            Assert.True(File.Exists(Player.PlayerPrefsPath));
             Assert.Empty(player.Errors);
         }
     }

@@ -64,8 +64,8 @@ namespace UnityEngine
     {
         public static float batteryLevel { get; internal set; } = -1f;
         public static BatteryStatus batteryStatus { get; internal set; }
-        public static int systemMemorySize { get; internal set; } = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1048576);
-        public static int graphicsMemorySize { get; internal set; }
+        public static int systemMemorySize { get; } = (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1048576);
+        public static int graphicsMemorySize { get; }
     }
 
     public enum SystemLanguage
