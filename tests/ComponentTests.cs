@@ -242,7 +242,8 @@ namespace LannoLor.Tests
             Assert.Equal(1, fired);
             Assert.Single(flashes.GetComponentsInChildren<PoolMember>());
             Assert.Equal(2f, shot.Thrust);
-            Assert.True(shot.transform.position.z > 0.3f);
+            Assert.Equal(new Vector3(0f, 0f, 2f), shot.GetComponent<Rigidbody>().velocity);
+            Assert.True(shot.transform.position.z > 0.1f);
 
             emitter.ContinuousFiring();
             Host.Run(0.75f);

@@ -172,6 +172,23 @@ namespace LannoLor.Tests
             Assert.Equal(level.GameStopwatch.Elapsed, stopped);
             Assert.Matches(new Regex(@"^00:00:00\.\d\d$"), level.ElapsedTime);
             Assert.True(stopped >= paused);
+
+            Host.Pause(true);
+            Host.Pause(false);
+            Assert.False(level.GameStopwatch.IsRunning);
+        }
+
+        [Fact]
+        public void ALevelWithoutAReticleBeginsAndShowsThePauseMenu()
+        {
+            var player = new Player();
+            Host.RegisterScene(Scenes.Level, () => new GameObject("GameManager").AddComponent<DemoGameManager>());
+
+            player.PlayLevel();
+
+            Assert.Null(player.Level.Reticle);
+            Assert.True(player.Level.GameStopwatch.IsRunning);
+            Assert.True(player.App.UIManager.PauseMenu.Show);
         }
 
         private sealed class TimeSpanEvent : UnityEvent<TimeSpan> { }

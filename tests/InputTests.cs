@@ -179,6 +179,29 @@ namespace LannoLor.Tests
             player.Run(1.7f);
 
             Assert.Equal(2, target.Clicks);
+
+            new GameObject("Wall").AddComponent<BoxCollider>().transform.position = new Vector3(-1f, 1.5f, 3f);
+            player.Look("Wall");
+            player.Run(1.5f);
+            Assert.Equal(Reticle.State.Idle, player.Level.Reticle.CurrentState);
+            Assert.Equal(0f, Host.Get<Image>(player.Level.Reticle, "imageComponent").fillAmount);
+        }
+
+        [Fact]
+        public void EachNewTargetDwellsFromTheStart()
+        {
+            var player = new Player();
+            player.Run(10);
+            var first = Target<Clicker>("First", new Vector3(-1f, 0f, 3f));
+            var second = Target<Clicker>("Second", new Vector3(-1f, 1.5f, 3f));
+
+            player.Look("First");
+            player.Run(0.3f);
+            player.Look("Second");
+            player.Run(0.3f);
+            Assert.Equal(0, first.Clicks + second.Clicks);
+            player.Run(0.3f);
+            Assert.Equal(1, second.Clicks);
         }
 
         [Fact]

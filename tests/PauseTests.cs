@@ -1,5 +1,6 @@
 using Chronos;
 using LannoLor.Application.Time;
+using LannoLor.Application.UI;
 using LannoLor.Application.UI.Pausing;
 using StandIn;
 using UnityEngine;
@@ -140,6 +141,18 @@ namespace LannoLor.Tests
             pauseMenu.PlayerSpace.MatchCameraZAxisOrientation = true;
             Turn(0f, 60f, 30f);
             Assert.NotEqual(0f, space.eulerAngles.z, 1);
+
+            var rig = new GameObject("Rig");
+            rig.transform.position = new Vector3(0f, 0f, 5f);
+            var target = new GameObject("TargetCamera").AddComponent<Camera>();
+            target.transform.SetParent(rig.transform, false);
+            var follower = new GameObject("Follower").AddComponent<PlayerSpace>();
+            follower.TargetCamera = target;
+            Turn(0f, 0f, 0f);
+            Assert.Equal(new Vector3(0f, 0f, 5f), follower.transform.position);
+            Object.Destroy(target.gameObject);
+            Host.Run(0.05f);
+            Assert.Equal(Camera.main.transform.position, follower.transform.position);
         }
 
         private static void Turn(float x, float y, float z)

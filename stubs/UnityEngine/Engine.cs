@@ -333,6 +333,9 @@ namespace UnityEngine
         internal static void Invoke(MonoBehaviour owner, string methodName, float delay) =>
             Invokes.Add(new KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>(Time.time + delay, new KeyValuePair<MonoBehaviour, string>(owner, methodName)));
 
+        internal static void CancelInvoke(MonoBehaviour owner, string methodName) =>
+            Invokes.RemoveAll(invoke => invoke.Value.Key == owner && invoke.Value.Value == methodName);
+
         internal static AsyncOperation Operation(Action<AsyncOperation> step)
         {
             var operation = new AsyncOperation { Step = step };

@@ -189,6 +189,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
+
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 
     public class ScriptableObject : Object

@@ -214,10 +214,12 @@ namespace LannoLor.Application.Game
         {
             if (pauseStatus)
             {
+                timerStoppedByPause |= gameStopwatch.IsRunning;
                 gameStopwatch.Stop();
             }
-            else
+            else if (timerStoppedByPause)
             {
+                timerStoppedByPause = false;
                 gameStopwatch.Start();
             }
         }
@@ -301,13 +303,11 @@ namespace LannoLor.Application.Game
             applicationManager.ApplicationPause += OnApplicationPause;
             applicationManager.DoOnDestroy += DoOnDestroy;
 
-            if (reticlePrefab == null)
+            if (reticlePrefab != null)
             {
-                return;
+                Reticle = Instantiate(reticlePrefab.gameObject).GetComponent<Reticle>();
+                Reticle.ReticleInputModule = ApplicationManager.ReticleInputModule;
             }
-
-            Reticle = Instantiate(reticlePrefab.gameObject).GetComponent<Reticle>();
-            Reticle.ReticleInputModule = ApplicationManager.ReticleInputModule;
 
 
             ApplicationManager.UIManager.PauseMenu.Show = PauseSettings.AllowPauseMenu;
@@ -323,6 +323,7 @@ namespace LannoLor.Application.Game
 
         private Stopwatch gameStopwatch = new Stopwatch();
         private bool calledGameQuit;
+        private bool timerStoppedByPause;
         private bool isPaused;
     }
 }

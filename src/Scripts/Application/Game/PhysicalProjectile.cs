@@ -50,7 +50,7 @@ namespace LannoLor.Application.Game
                 Thrust += ChangeInThrust;
             }
 
-            rigidBody.AddForce(transform.forward*Thrust, ForceMode.VelocityChange);
+            rigidBody.AddForce(transform.forward*(Thrust - Vector3.Dot(rigidBody.velocity, transform.forward)), ForceMode.VelocityChange);
         }
 
 

@@ -130,6 +130,7 @@ namespace LannoLor.Application.Input.ReticleSystem
             lastReticleEventData = inboundPointerEventData;
             
             if (Target == null || !lastReticleEventData.HasEvents) CurrentState = State.Idle;
+            else if (CurrentState == State.Dwell && Target != PreviousTarget) StartDwell();
             else CurrentState = State.Dwell;
 
             Update();
@@ -197,6 +198,8 @@ namespace LannoLor.Application.Input.ReticleSystem
 
         private void SetIdle()
         {
+            CancelInvoke(nameof(StartDwell));
+
             if (currentDwellProcess != null)
             {
                 StopCoroutine(currentDwellProcess);
@@ -211,6 +214,10 @@ namespace LannoLor.Application.Input.ReticleSystem
 
         private void StartDwell()
         {
+            CancelInvoke(nameof(StartDwell));
+
+            if (currentDwellProcess != null) StopCoroutine(currentDwellProcess);
+
             if (decayProcess != null)
             {
                 StopCoroutine(decayProcess);

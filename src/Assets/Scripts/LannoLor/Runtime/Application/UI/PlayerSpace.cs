@@ -88,7 +88,7 @@ namespace LannoLor.Application.UI
 
         private Camera CurrentCamera
         {
-            get => TargetCamera ?? currentCamera;
+            get => TargetCamera != null ? TargetCamera : currentCamera;
             set
             {
                 if (TargetCamera != null)
