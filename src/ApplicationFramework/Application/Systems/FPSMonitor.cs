@@ -55,7 +55,7 @@ namespace LannoLor.Application.Systems
 
             // Reset for new sample.
             frameCount = 0;
-            currentTime -= OneOverRate;
+            currentTime %= OneOverRate;
             lastRenderedFrameCount = UnityEngine.Time.renderedFrameCount;
 
             // Average

@@ -101,8 +101,11 @@ namespace LannoLor.Application.PlayerPrefs
 
 			private T currentValue;
 
+			private readonly T defaultValue;
+
 			internal Preference(string key, T defaultValue) : base(typeof(T), key)
 			{
+				this.defaultValue = defaultValue;
 				switch(Type)
 				{
 					case PreferenceType.String:
@@ -135,6 +138,7 @@ namespace LannoLor.Application.PlayerPrefs
 			public void Reset()
 			{
 				UnityEngine.PlayerPrefs.DeleteKey(Name);
+				currentValue = defaultValue;
 			}
 
 			private static void SetValueAsString(Preference<T> preference, T value)

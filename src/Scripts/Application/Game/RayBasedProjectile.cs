@@ -105,6 +105,11 @@ namespace LannoLor.Application.Game
         /// </remarks>
         protected virtual void FireRayProjectile()
         {
+            if (muzzleFlash != null)
+            {
+                muzzleFlash.Spawn(emitterPoint.position, emitterPoint.rotation);
+            }
+
             if (useLineRenderer)
             {
                 if (lineRenderer == null)
@@ -112,8 +117,10 @@ namespace LannoLor.Application.Game
                     return;
                 }
 
+                lineRenderer.SetPosition(0, emitterPoint.position);
+                lineRenderer.SetPosition(1, emitterPoint.position + emitterDirection.forward*MaxRayDistance);
                 lineRenderer.enabled = true;
-                Invoke("InvokeLineRenderer", FireRate);
+                Invoke("InvokeLineRenderer", lineRenderDuration/1000f);
             }
 
             if (!RaycastHit)
@@ -211,11 +218,6 @@ namespace LannoLor.Application.Game
 
                 lineRenderer.SetPosition(0, emitterPoint.position);
                 lineRenderer.SetPosition(1, emitterPoint.position + emitterDirection.forward*MaxRayDistance);
-            }
-
-            if (muzzleFlash != null)
-            {
-                muzzleFlash.Spawn(emitterPoint.position, emitterPoint.rotation);
             }
         }
 
