@@ -243,7 +243,7 @@ namespace LannoLor.Tests
             Assert.Single(flashes.GetComponentsInChildren<PoolMember>());
             Assert.Equal(2f, shot.Thrust);
             Assert.Equal(new Vector3(0f, 0f, 2f), shot.GetComponent<Rigidbody>().velocity);
-            Assert.True(shot.transform.position.z > 0.1f);
+            Assert.Equal(0.18f, shot.transform.position.z, 3);
 
             emitter.ContinuousFiring();
             Host.Run(0.75f);
