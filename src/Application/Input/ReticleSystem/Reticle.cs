@@ -101,10 +101,10 @@ namespace LannoLor.Application.Input.ReticleSystem
 
         private void UpdateDwellTime(float inboundDwellTime) => currentDwellTime = inboundDwellTime;
 
-        private void UpdateResetDelay(bool b, float f)
+        private void UpdateResetDelay(bool inboundAutoTriggerActive, float inboundResetDelay)
         {
-            autoTriggerActive = b;
-            autoTriggerDelay = f;
+            autoTriggerActive = inboundAutoTriggerActive;
+            autoTriggerDelay = inboundResetDelay;
         }
 
         private void Awake()
