@@ -70,7 +70,7 @@ namespace LannoLor.Application.Input
                 {
                     return;
                 }
-                if (!this.InputPress.GetInvocationList().Contains((Delegate) value))
+                if (!this.InputPress.GetInvocationList().Contains(value))
                 {
                     return;
                 }

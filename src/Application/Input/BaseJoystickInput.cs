@@ -74,7 +74,7 @@ namespace LannoLor.Application.Input
                 {
                     return;
                 }
-                if (!this.JoystickPressedTracking.GetInvocationList().Contains((Delegate)value))
+                if (!this.JoystickPressedTracking.GetInvocationList().Contains(value))
                 {
                     return;
                 }
@@ -111,7 +111,7 @@ namespace LannoLor.Application.Input
                 {
                     return;
                 }
-                if (!this.JoystickTouchedTracking.GetInvocationList().Contains((Delegate)value))
+                if (!this.JoystickTouchedTracking.GetInvocationList().Contains(value))
                 {
                     return;
                 }

@@ -50,7 +50,7 @@ namespace LannoLor.Application.Input
                 {
                     return;
                 }
-                if (!this.InputPress.GetInvocationList().Contains((Delegate)value))
+                if (!this.InputPress.GetInvocationList().Contains(value))
                 {
                     return;
                 }
@@ -86,7 +86,7 @@ namespace LannoLor.Application.Input
                 {
                     return;
                 }
-                if (!this.TriggerUpdate.GetInvocationList().Contains((Delegate)value))
+                if (!this.TriggerUpdate.GetInvocationList().Contains(value))
                 {
                     return;
                 }

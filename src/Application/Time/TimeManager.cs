@@ -9,7 +9,7 @@ namespace LannoLor.Application.Time
 
 		public TClockController GetClockController<TClockController>() where TClockController : ClockController
 		{
-			return (TClockController)(object)Controller;
+			return (TClockController)Controller;
 		}
 		
 		internal override void OnAwake(ApplicationManager applicationManager)
